@@ -33,7 +33,7 @@ namespace Sunny.MailSender.MailProcessors
             //The default mail subject
             string subject = "BizOpsTools Test Report";
             string bTestResult = string.Empty;
-            string bResultURL = string.Empty;
+            string bResultURL = arg.BizOpsTools1BOX;
 
             //Input validation
             if (string.IsNullOrEmpty(arg.MailFrom) || string.IsNullOrEmpty(arg.ResultFolder) || string.IsNullOrEmpty(arg.MailTo))
@@ -176,8 +176,6 @@ namespace Sunny.MailSender.MailProcessors
 
                 // Add all failures into mail content
                 addGeneralElement(xd, "mailSubject", subject);
-                // bResultURL is never assigned from the arguments, so this element is always
-                // empty.
                 addGeneralElement(xd, "bizopstools1box", bResultURL);
                 addGeneralElement(xd, "testresultlink", arg.ResultFolder);
                 addGeneralElement(xd, "pass", ((uint)totalPass).ToString(CultureInfo.InvariantCulture));
