@@ -68,6 +68,13 @@ namespace Sunny.MailSender.Tests
         }
 
         [Fact]
+        public void PlainMailWithoutBodyIsSentEmpty()
+        {
+            Assert.Contains("Email 'Hi' send to b@example.com successfully.", Send("-type", "1", "-from", "a@example.com", "-to", "b@example.com", "-subject", "Hi"));
+            Assert.EndsWith("Subject: Hi\nContent-Type: text/html\n\n", DeliveredMail());
+        }
+
+        [Fact]
         public void PlainMailWithNoRecipientRetriesThenFails()
         {
             string output = Send("-type", "1", "-from", "ops@example.com", "-to", "", "-subject", "Hi", "-body", "Hello");
@@ -91,7 +98,7 @@ namespace Sunny.MailSender.Tests
                 "<TestcaseCollection><Configuration DLL=\"Billing.Core.Tests.dll\" Machine=\"buildbox3\" Time=\"12/12/2026\"/><Testcases>"
                 + "<Testcase><CaseDesc>Billing.InvoiceTests.Totals</CaseDesc><Seconds>12.5</Seconds></Testcase>"
                 + "<Testcase><CaseDesc>Billing.InvoiceTests.Taxes</CaseDesc><Seconds>2.0</Seconds></Testcase></Testcases></TestcaseCollection>");
-            File.WriteAllText(Path.Combine(folder, "timing.log"), "Execution started: 12/12/2026 10:00:00 PM\nExecution finished: 12/12/2026 11:37:45 PM\n");
+            File.WriteAllText(Path.Combine(folder, "timing.log"), "Execution started: 1/5/2026 9:00:00 PM\nExecution finished: 1/5/2026 10:37:45 PM\n");
             try
             {
                 string output = Send("-type", "2", "-from", "ops@example.com", "-to", "qa@example.com", "-v", "5.2", "-t", "Nightly", "-IsDailyRun", "true", "-BizOpsTools1Box", "bizbox07", "-ResultFolder", folder);

@@ -63,8 +63,8 @@ namespace Sunny.MailSender.Args
         }
 
         /// <summary>
-        /// Hook run after the subject hook and before sending. Overrides are expected to set
-        /// MailBody, since sending calls ToString on it.
+        /// Hook run after the subject hook and before sending. Overrides may set MailBody; a body
+        /// that is still null is sent empty.
         /// </summary>
         public virtual void ParepareMailBoby()
         {

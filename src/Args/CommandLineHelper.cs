@@ -85,7 +85,7 @@ namespace Sunny.MailSender.Args
         public static void SendMail(BaseArg mailArg)
         {
             // send mail
-            if (Sunny.MailSender.SendMail.MailSend(mailArg.MailFrom, mailArg.MailTo, mailArg.MailCC, mailArg.MailSubject, mailArg.MailBody.ToString()))
+            if (Sunny.MailSender.SendMail.MailSend(mailArg.MailFrom, mailArg.MailTo, mailArg.MailCC, mailArg.MailSubject, mailArg.MailBody ?? string.Empty))
             {
                 // Reports success only when the mail utility finally exits with code 0.
                 Console.WriteLine(string.Format("Email '{0}' send to {1} successfully.", mailArg.MailSubject, mailArg.MailTo));

@@ -85,7 +85,7 @@ namespace Sunny.MailSender.MailProcessors
                 doc.Load(xmlFile);
                 XPathNavigator nav = doc.CreateNavigator();
                 // A file with no Feature attributes sums to 0, which makes total 0 and the
-                // per-file pass / total rate NaN.
+                // per-file rate 0.
                 double pass = (double)nav.Evaluate("sum(//Feature/@pass)");
                 double fail = (double)nav.Evaluate("sum(//Feature/@fail)");
                 double total = pass + fail;
@@ -140,7 +140,7 @@ namespace Sunny.MailSender.MailProcessors
                 }
                 // One summary row per result file. For example, pass 18 and fail 2 give total 20
                 // and status "90.00 %".
-                addTotalElement(xd, dll, ((uint)total).ToString(CultureInfo.InvariantCulture), ((uint)pass).ToString(CultureInfo.InvariantCulture), ((uint)fail).ToString(CultureInfo.InvariantCulture), (pass / total).ToString("P", CultureInfo.InvariantCulture));
+                addTotalElement(xd, dll, ((uint)total).ToString(CultureInfo.InvariantCulture), ((uint)pass).ToString(CultureInfo.InvariantCulture), ((uint)fail).ToString(CultureInfo.InvariantCulture), (total > 0 ? pass / total : 0).ToString("P", CultureInfo.InvariantCulture));
             }
 
             // Generate overall report result(status)
@@ -254,8 +254,8 @@ namespace Sunny.MailSender.MailProcessors
                         //Add "Status"
                         XmlElement xmlElement = currentExeTimeTestcase.CreateElement("FinalStatus");
                         // Matching uses the full CaseDesc from before truncation, by substring, so
-                        // a short Rerun name can mark several cases as Failed.
-                        xmlElement.InnerText = caseList.Exists(c => currectCaseDesc.Contains(c)) ? "Failed" : "Passed";
+                        // a short Rerun name can mark several cases as Failed. An empty one marks none.
+                        xmlElement.InnerText = caseList.Exists(c => c.Length > 0 && currectCaseDesc.Contains(c)) ? "Failed" : "Passed";
                         currentExeTimeTestcaseList.Item(i).AppendChild(xmlElement);
                         //Append all "Testcase" tag into the exd
                         string caseths = currentExeTimeTestcaseList.Item(i).OuterXml;
@@ -292,8 +292,8 @@ namespace Sunny.MailSender.MailProcessors
                     string finishedTime = lines.Find(t => t.StartsWith(finishFlag));
                     //compare the two time
 
-                    DateTime starTime = string.IsNullOrEmpty(startTime) ? DateTime.MaxValue : DateTime.Parse(startTime.Substring(startTime.Length - 22));
-                    DateTime endTime = string.IsNullOrEmpty(finishedTime) ? DateTime.MaxValue : DateTime.Parse(finishedTime.Substring(finishedTime.Length - 22));
+                    DateTime starTime = string.IsNullOrEmpty(startTime) ? DateTime.MaxValue : DateTime.Parse(startTime.Substring(startFlag.Length));
+                    DateTime endTime = string.IsNullOrEmpty(finishedTime) ? DateTime.MaxValue : DateTime.Parse(finishedTime.Substring(finishFlag.Length));
 
                     // If either flag line is missing, MaxValue is used for it, and the resulting
                     // minute count is meaningless or negative.
