@@ -54,8 +54,8 @@ namespace Sunny.MailSender
 
             var mailArg = CommandLineHelper.ParseArgs(parameters);
             // The subject hook must run before the body hook, and both must finish before sending.
-            mailArg.ParepareMailSubject();
-            mailArg.ParepareMailBoby();
+            mailArg.PrepareMailSubject();
+            mailArg.PrepareMailBody();
             CommandLineHelper.SendMail(mailArg);
         }
 

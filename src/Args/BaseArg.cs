@@ -57,7 +57,7 @@ namespace Sunny.MailSender.Args
         /// Hook run by Program before the mail is sent. It does nothing by default, so MailSubject
         /// stays as given on the command line.
         /// </summary>
-        public virtual void ParepareMailSubject()
+        public virtual void PrepareMailSubject()
         {
 
         }
@@ -66,7 +66,7 @@ namespace Sunny.MailSender.Args
         /// Hook run after the subject hook and before sending. Overrides may set MailBody; a body
         /// that is still null is sent empty.
         /// </summary>
-        public virtual void ParepareMailBoby()
+        public virtual void PrepareMailBody()
         {
 
         }

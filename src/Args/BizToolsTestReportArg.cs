@@ -50,7 +50,7 @@ namespace Sunny.MailSender.Args
         /// Builds the report and overwrites MailBody and MailSubject. If the folder or its result
         /// files are missing, or the case total is 0, both are left unchanged.
         /// </summary>
-        public override void ParepareMailBoby()
+        public override void PrepareMailBody()
         {
             BizToolsTestReportProcessor.Process(this);
         }
