@@ -33,7 +33,6 @@ namespace Sunny.MailSender.MailProcessors
             //The default mail subject
             string subject = "BizOpsTools Test Report";
             string bTestResult = string.Empty;
-            string bResultURL = arg.BizOpsTools1BOX;
 
             //Input validation
             if (string.IsNullOrEmpty(arg.MailFrom) || string.IsNullOrEmpty(arg.ResultFolder) || string.IsNullOrEmpty(arg.MailTo))
@@ -63,7 +62,7 @@ namespace Sunny.MailSender.MailProcessors
 
             // Timing files are optional. An empty array simply gives an execution-time table with
             // no rows.
-            string[] exetimexmlFiles = Directory.GetFiles(arg.ResultFolder, "TestCaseExecutionTime_*.xml");
+            string[] executionTimeXmlFiles = Directory.GetFiles(arg.ResultFolder, "TestCaseExecutionTime_*.xml");
             if (xmlFiles.Length == 0)
             {
                 Console.WriteLine("No Result XML Found in " + arg.ResultFolder);
@@ -116,21 +115,21 @@ namespace Sunny.MailSender.MailProcessors
                 }
 
                 // Populate the summary.xml
-                XPathNodeIterator moveNext = nav.Select("//Configuration/@DLL");
+                XPathNodeIterator iterator = nav.Select("//Configuration/@DLL");
                 // This assumes a Configuration/@DLL exists. If not, Current is left on the root
                 // and the DLL name is taken wrongly.
-                moveNext.MoveNext();
-                string dll = moveNext.Current.Value;
-                moveNext = nav.Select("//FeatureInfo/Feature");
-                while (moveNext.MoveNext())
+                iterator.MoveNext();
+                string dll = iterator.Current.Value;
+                iterator = nav.Select("//FeatureInfo/Feature");
+                while (iterator.MoveNext())
                 {
                     // Only Feature elements whose text contains "BVT", ignoring case, are copied
                     // into the bvt section, each tagged with its DLL.
-                    if (moveNext.Current.Value.ToUpperInvariant().Contains("BVT"))
+                    if (iterator.Current.Value.ToUpperInvariant().Contains("BVT"))
                     {
                         // Importing the node means it is copied into xd, so the source document
                         // stays untouched.
-                        XmlNode nodeToImport = ((IHasXmlNode)moveNext.Current).GetNode();
+                        XmlNode nodeToImport = ((IHasXmlNode)iterator.Current).GetNode();
                         XmlNode nodeToAppend = xd.ImportNode(nodeToImport, true);
                         XmlAttribute attribute = xd.CreateAttribute("dll", "");
                         attribute.Value = dll;
@@ -176,7 +175,7 @@ namespace Sunny.MailSender.MailProcessors
 
                 // Add all failures into mail content
                 addGeneralElement(xd, "mailSubject", subject);
-                addGeneralElement(xd, "bizopstools1box", bResultURL);
+                addGeneralElement(xd, "bizopstools1box", arg.BizOpsTools1BOX);
                 addGeneralElement(xd, "testresultlink", arg.ResultFolder);
                 addGeneralElement(xd, "pass", ((uint)totalPass).ToString(CultureInfo.InvariantCulture));
                 addGeneralElement(xd, "total", ((uint)totalCases).ToString(CultureInfo.InvariantCulture));
@@ -192,25 +191,25 @@ namespace Sunny.MailSender.MailProcessors
 
                 //Create Report from Execution time xml
                 //Create Document to collect all the exe info
-                XmlDocument exexd = new XmlDocument();
+                XmlDocument executionTimeDoc = new XmlDocument();
                 // The Machine and Time attributes start empty, and the first timing file that
                 // provides them sets them.
-                exexd.LoadXml("<TestcaseCollection><Testcases></Testcases><Configuration DLL=\"Execution Time Of Test Case\" Machine=\"\" Time=\"\" TotalTimeInMinute=\"\"/></TestcaseCollection>");
+                executionTimeDoc.LoadXml("<TestcaseCollection><Testcases></Testcases><Configuration DLL=\"Execution Time Of Test Case\" Machine=\"\" Time=\"\" TotalTimeInMinute=\"\"/></TestcaseCollection>");
                 double totalTimeInMinute = 0;
-                foreach (string exetimexmlFile in exetimexmlFiles)
+                foreach (string executionTimeXmlFile in executionTimeXmlFiles)
                 {
-                    Console.WriteLine("Parsing XML File:" + exetimexmlFile);
+                    Console.WriteLine("Parsing XML File:" + executionTimeXmlFile);
 
                     XmlDocument currentExeTimeTestcase = new XmlDocument();
                     currentExeTimeTestcase.XmlResolver = null;
-                    currentExeTimeTestcase.Load(exetimexmlFile);
+                    currentExeTimeTestcase.Load(executionTimeXmlFile);
 
                     List<string> caseList = new List<string>();
 
                     // Add result into former "Rerun" xml to establish the "Status" where
                     // handle the data
-                    FileInfo fi2 = new FileInfo(exetimexmlFile);
-                    string name = fi2.Name;
+                    FileInfo fileInfo = new FileInfo(executionTimeXmlFile);
+                    string name = fileInfo.Name;
                     string[] words = name.Split('_');
                     if (words.Length > 2)
                     {
@@ -242,12 +241,12 @@ namespace Sunny.MailSender.MailProcessors
                     for (int i = 0; i < currentExeTimeTestcaseList.Count; i++)
                     {
 
-                        string currectCaseDesc = currentExeTimeTestcaseList.Item(i).SelectSingleNode("CaseDesc").InnerText;
-                        List<string> names = new List<string>(currectCaseDesc.Split('.'));
+                        string currentCaseDesc = currentExeTimeTestcaseList.Item(i).SelectSingleNode("CaseDesc").InnerText;
+                        List<string> names = new List<string>(currentCaseDesc.Split('.'));
                         // Keeps the segment after the last dot. Example: "Ns.Class.Method" becomes
                         // "Method". Split never returns an empty list, so the fallback is never
                         // used.
-                        string truncatedCaseDesc = names.Count > 0 ? names[names.Count - 1] : currectCaseDesc;
+                        string truncatedCaseDesc = names.Count > 0 ? names[names.Count - 1] : currentCaseDesc;
                         //replace
                         currentExeTimeTestcaseList.Item(i).SelectSingleNode("CaseDesc").InnerText = truncatedCaseDesc;
 
@@ -255,24 +254,24 @@ namespace Sunny.MailSender.MailProcessors
                         XmlElement xmlElement = currentExeTimeTestcase.CreateElement("FinalStatus");
                         // Matching uses the full CaseDesc from before truncation, by substring, so
                         // a short Rerun name can mark several cases as Failed. An empty one marks none.
-                        xmlElement.InnerText = caseList.Exists(c => c.Length > 0 && currectCaseDesc.Contains(c)) ? "Failed" : "Passed";
+                        xmlElement.InnerText = caseList.Exists(c => c.Length > 0 && currentCaseDesc.Contains(c)) ? "Failed" : "Passed";
                         currentExeTimeTestcaseList.Item(i).AppendChild(xmlElement);
                         //Append all "Testcase" tag into the exd
-                        string caseths = currentExeTimeTestcaseList.Item(i).OuterXml;
+                        string caseXml = currentExeTimeTestcaseList.Item(i).OuterXml;
                         // Each case is appended by reserializing the whole Testcases InnerXml, so
                         // the cost grows with the square of the number of cases.
-                        exexd.SelectSingleNode("/TestcaseCollection/Testcases").InnerXml = exexd.SelectSingleNode("/TestcaseCollection/Testcases").InnerXml + caseths;
+                        executionTimeDoc.SelectSingleNode("/TestcaseCollection/Testcases").InnerXml = executionTimeDoc.SelectSingleNode("/TestcaseCollection/Testcases").InnerXml + caseXml;
                     }
                     // The first file that supplies a Machine value wins. This throws if a timing
                     // file has no Configuration/@Machine.
-                    if (string.IsNullOrEmpty(exexd.SelectSingleNode("/TestcaseCollection/Configuration/@Machine").Value))
+                    if (string.IsNullOrEmpty(executionTimeDoc.SelectSingleNode("/TestcaseCollection/Configuration/@Machine").Value))
                     {
-                        exexd.SelectSingleNode("/TestcaseCollection/Configuration/@Machine").Value = currentExeTimeTestcase.SelectSingleNode("/TestcaseCollection/Configuration/@Machine").Value;
+                        executionTimeDoc.SelectSingleNode("/TestcaseCollection/Configuration/@Machine").Value = currentExeTimeTestcase.SelectSingleNode("/TestcaseCollection/Configuration/@Machine").Value;
                     }
 
-                    if (string.IsNullOrEmpty(exexd.SelectSingleNode("/TestcaseCollection/Configuration/@Time").Value))
+                    if (string.IsNullOrEmpty(executionTimeDoc.SelectSingleNode("/TestcaseCollection/Configuration/@Time").Value))
                     {
-                        exexd.SelectSingleNode("/TestcaseCollection/Configuration/@Time").Value = currentExeTimeTestcase.SelectSingleNode("/TestcaseCollection/Configuration/@Time").Value;
+                        executionTimeDoc.SelectSingleNode("/TestcaseCollection/Configuration/@Time").Value = currentExeTimeTestcase.SelectSingleNode("/TestcaseCollection/Configuration/@Time").Value;
                     }
 
 
@@ -288,29 +287,29 @@ namespace Sunny.MailSender.MailProcessors
                 {
                     //read the timing file   
                     List<string> lines = new List<string>(File.ReadAllLines(timingLogPath));
-                    string startTime = lines.Find(t => t.StartsWith(startFlag));
-                    string finishedTime = lines.Find(t => t.StartsWith(finishFlag));
+                    string startLine = lines.Find(t => t.StartsWith(startFlag));
+                    string finishedLine = lines.Find(t => t.StartsWith(finishFlag));
                     //compare the two time
 
-                    DateTime starTime = string.IsNullOrEmpty(startTime) ? DateTime.MaxValue : DateTime.Parse(startTime.Substring(startFlag.Length));
-                    DateTime endTime = string.IsNullOrEmpty(finishedTime) ? DateTime.MaxValue : DateTime.Parse(finishedTime.Substring(finishFlag.Length));
+                    DateTime startTime = string.IsNullOrEmpty(startLine) ? DateTime.MaxValue : DateTime.Parse(startLine.Substring(startFlag.Length));
+                    DateTime endTime = string.IsNullOrEmpty(finishedLine) ? DateTime.MaxValue : DateTime.Parse(finishedLine.Substring(finishFlag.Length));
 
                     // If either flag line is missing, MaxValue is used for it, and the resulting
                     // minute count is meaningless or negative.
-                    totalTimeInMinute = endTime.Subtract(starTime).TotalMinutes;
-                    Console.WriteLine("StartTime:{0}; FinishedTime:{1}; TotalTimeInMinutes:{2}", starTime, endTime, totalTimeInMinute);
+                    totalTimeInMinute = endTime.Subtract(startTime).TotalMinutes;
+                    Console.WriteLine("StartTime:{0}; FinishedTime:{1}; TotalTimeInMinutes:{2}", startTime, endTime, totalTimeInMinute);
 
                     // Fractions are cut off toward zero. For example, 95.7 minutes is shown as 95.
-                    exexd.SelectSingleNode("/TestcaseCollection/Configuration/@TotalTimeInMinute").Value = ((UInt64)totalTimeInMinute).ToString();
+                    executionTimeDoc.SelectSingleNode("/TestcaseCollection/Configuration/@TotalTimeInMinute").Value = ((UInt64)totalTimeInMinute).ToString();
 
                 }
-                XslCompiledTransform transform2 = ResourceHelper.LoadResourceXslt("executiontime.xslt");
-                StringWriter sw2 = new StringWriter(CultureInfo.InvariantCulture);
-                XmlTextWriter writer2 = new XmlTextWriter(sw2);
-                transform2.Transform(exexd, null, writer2);
+                XslCompiledTransform executionTimeTransform = ResourceHelper.LoadResourceXslt("executiontime.xslt");
+                StringWriter executionTimeWriter = new StringWriter(CultureInfo.InvariantCulture);
+                XmlTextWriter executionTimeXmlWriter = new XmlTextWriter(executionTimeWriter);
+                executionTimeTransform.Transform(executionTimeDoc, null, executionTimeXmlWriter);
                 // The execution-time table is appended last, after the summary and the failure
                 // tables.
-                mailContent = mailContent.Append(sw2.ToString());
+                mailContent = mailContent.Append(executionTimeWriter.ToString());
 
                 // Owners are added to the To list as addresses on a fixed domain, separated by
                 // semicolons.

@@ -18,9 +18,9 @@ namespace Sunny.MailSender.MailProcessors
             
             using (var resource = Assembly.GetExecutingAssembly().GetManifestResourceStream(resourceName))
             {
-                var resoureXmlReader = new XmlTextReader(resource);
+                var resourceXmlReader = new XmlTextReader(resource);
                 var transform = new XslCompiledTransform();
-                transform.Load(resoureXmlReader);
+                transform.Load(resourceXmlReader);
                 // Returning from inside the using block is fine, because the transform is fully
                 // loaded before the stream is disposed.
                 return transform;
