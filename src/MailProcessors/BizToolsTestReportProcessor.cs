@@ -23,7 +23,7 @@ namespace Sunny.MailSender.MailProcessors
         /// </summary>
         public static void Process(BizToolsTestReportArg arg)
         {
-            //Create a XmlDoucment to save all summary.xml
+            //Create a XmlDocument to save all summary.xml
             XmlDocument xd = new XmlDocument();
             // Skeleton that addGeneralElement, addTotalElement and the BVT import fill in. Its
             // element names must match summary.xslt.
@@ -41,7 +41,7 @@ namespace Sunny.MailSender.MailProcessors
             }
 
 
-            //Defined variables to contain the summaryy
+            //Defined variables to contain the summary
             StringBuilder mailContent = new StringBuilder();
             // Kept as double because XPath sum() returns a double. The values are cast to uint
             // only for display.
@@ -179,14 +179,14 @@ namespace Sunny.MailSender.MailProcessors
                 addGeneralElement(xd, "testresultlink", arg.ResultFolder);
                 addGeneralElement(xd, "pass", ((uint)totalPass).ToString(CultureInfo.InvariantCulture));
                 addGeneralElement(xd, "total", ((uint)totalCases).ToString(CultureInfo.InvariantCulture));
-                addGeneralElement(xd, "status", ((double)totalPass / totalCases).ToString("P", CultureInfo.InvariantCulture));
+                addGeneralElement(xd, "status", (totalPass / totalCases).ToString("P", CultureInfo.InvariantCulture));
                 XslCompiledTransform transform = ResourceHelper.LoadResourceXslt("summary.xslt");
                 StringWriter summaryWriter = new StringWriter(CultureInfo.InvariantCulture);
                 XmlTextWriter summaryXmlWriter = new XmlTextWriter(summaryWriter);
                 transform.Transform(xd, null, summaryXmlWriter);
                 // Inserting at index 0 puts the summary above the per-file failure tables that
                 // were appended earlier.
-                mailContent = mailContent.Insert(0, summaryWriter.ToString());
+                mailContent.Insert(0, summaryWriter.ToString());
 
 
                 //Create Report from Execution time xml
@@ -309,7 +309,7 @@ namespace Sunny.MailSender.MailProcessors
                 executionTimeTransform.Transform(executionTimeDoc, null, executionTimeXmlWriter);
                 // The execution-time table is appended last, after the summary and the failure
                 // tables.
-                mailContent = mailContent.Append(executionTimeWriter.ToString());
+                mailContent.Append(executionTimeWriter.ToString());
 
                 // Owners are added to the To list as addresses on a fixed domain, separated by
                 // semicolons.
