@@ -8,13 +8,13 @@ namespace Sunny.MailSender
     public class SendMail
     {
         /// <summary>
-        /// Mail Send through Smatmail.exe
+        /// Mail Send through smartmail.exe
         /// </summary>
-        /// <param name="mailfrom">Mail ID of sender</param>
-        /// <param name="mailto">Mail ID of recipient</param>
-        /// <param name="mailcc">CC Mail ID</param>
-        /// <param name="mailsubject">Mail Subject</param>
-        /// <param name="mailbody">Mail Body</param>
+        /// <param name="mailFrom">Mail ID of sender</param>
+        /// <param name="mailTo">Mail ID of recipient</param>
+        /// <param name="mailCC">CC Mail ID</param>
+        /// <param name="mailSubject">Mail Subject</param>
+        /// <param name="mailBody">Mail Body</param>
         public static bool MailSend(string mailFrom, string mailTo, string mailCC, string mailSubject, string mailBody)
         {
             // Only IOException is caught, so a failure to start the utility, such as a
