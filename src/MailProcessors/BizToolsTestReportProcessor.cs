@@ -179,7 +179,7 @@ namespace Sunny.MailSender.MailProcessors
                 addGeneralElement(xd, "testresultlink", arg.ResultFolder);
                 addGeneralElement(xd, "pass", ((uint)totalPass).ToString(CultureInfo.InvariantCulture));
                 addGeneralElement(xd, "total", ((uint)totalCases).ToString(CultureInfo.InvariantCulture));
-                addGeneralElement(xd, "status", (totalPass / totalCases).ToString("P", CultureInfo.InvariantCulture));
+                addGeneralElement(xd, "status", status);
                 XslCompiledTransform transform = ResourceHelper.LoadResourceXslt("summary.xslt");
                 StringWriter summaryWriter = new StringWriter(CultureInfo.InvariantCulture);
                 XmlTextWriter summaryXmlWriter = new XmlTextWriter(summaryWriter);
